@@ -35,25 +35,26 @@ namespace FMU.Data.SupportModels.Tests
             File.WriteAllText(devicesFile, "<model-list>" + models + "</model-list>");
         }
 
+        private static void AssertValues(SupportModels models, SupportModels.SupportType supportType, int[] limits, bool[] features)
+        {
+            Assert.Equal(supportType, models.Support_Type);
+            Assert.Equal(limits, new[] { models.Workflow_Max, models.Workflow_item_max,
+                models.Workflow_itemlist_max, models.Workflow_itemlist_maxString, models.Workflow_pass_string });
+            Assert.Equal(features, new[] { models.HiPDF, models.AutoColor,
+                models.Support_DeepSleep, models.Password_Policy, models.Home_Menu });
+        }
+
         private static void AssertDefaults(SupportModels models)
         {
-            Assert.Equal(SupportModels.SupportType.Other, models.Support_Type);
-            Assert.Equal(new[] { -1, -1, -1, -1, -1 }, new[] { models.Workflow_Max, models.Workflow_item_max,
-                models.Workflow_itemlist_max, models.Workflow_itemlist_maxString, models.Workflow_pass_string });
-            Assert.Equal(new[] { false, false, false, false, false }, new[] { models.HiPDF, models.AutoColor,
-                models.Support_DeepSleep, models.Password_Policy, models.Home_Menu });
+            AssertValues(models, SupportModels.SupportType.Other, new[] { -1, -1, -1, -1, -1 },
+                new[] { false, false, false, false, false });
         }
 
         [Fact]
         public void ReadsAModelFromTheShippedFile()
         {
-            SupportModels models = new SupportModels("ModelA");
-
-            Assert.Equal(SupportModels.SupportType.HP, models.Support_Type);
-            Assert.Equal(new[] { 20, 10, 50, 64, 16 }, new[] { models.Workflow_Max, models.Workflow_item_max,
-                models.Workflow_itemlist_max, models.Workflow_itemlist_maxString, models.Workflow_pass_string });
-            Assert.Equal(new[] { true, true, false, true, false }, new[] { models.HiPDF, models.AutoColor,
-                models.Support_DeepSleep, models.Password_Policy, models.Home_Menu });
+            AssertValues(new SupportModels("ModelA"), SupportModels.SupportType.HP, new[] { 20, 10, 50, 64, 16 },
+                new[] { true, true, false, true, false });
             Assert.Equal(SupportModels.SupportType.SE, new SupportModels("ModelB").Support_Type);
         }
 
