@@ -328,9 +328,9 @@ namespace FMU.Data.SupportModels
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                logger.Error("SupportModels: SupportModels");
+                logger.Error("SupportModels: SupportModels", ex);
             }
         }
 
