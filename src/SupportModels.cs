@@ -27,7 +27,7 @@ namespace FMU.Data.SupportModels
         #region Constants
         private const string ModelListElement = "model-list";
         private const string ModelElement = "model";
-        private const string FieldNameAttibute = "name";
+        private const string FieldNameAttribute = "name";
         private const string SupportTypeAttribute = "support_type";
         private const string WorkFlowMaxAttribute = "workflow_max";
         private const string HighCompPDFAttribute = "high_comp_PDF";
@@ -168,7 +168,7 @@ namespace FMU.Data.SupportModels
                             // checked; only its name attribute is.
                             if (modelNode.NodeType == XmlNodeType.Element)
                             {
-                                XmlAttribute attr = modelNode.Attributes[FieldNameAttibute];
+                                XmlAttribute attr = modelNode.Attributes[FieldNameAttribute];
 
                                 if (attr != null)
                                 {
