@@ -55,7 +55,7 @@ namespace FMU.Data.SupportModels
         private FileInfo dllInfo = null;
         private FileInfo docFileInfo = null;
         private string sFileName = System.AppDomain.CurrentDomain.BaseDirectory + "Data\\DeviceInfoData.xml";
-        private string HANDLER_FILENAME = @"conf\\Devices.xml";
+        private string HANDLER_FILENAME = @"conf\Devices.xml";
         private string dllLocation = Assembly.GetExecutingAssembly().Location;
         /// <summary>
         /// This remains Other unless a support_type element for the model reads exactly HP or SE.
